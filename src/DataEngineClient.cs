@@ -28,6 +28,7 @@ namespace Pegasus.Client.Core.Messaging
         IHandle<IExperimentExistsEvent>,
         IHandle<IExperimentImportEvent>,
         IHandle<IMeasurementImportEvent>,
+        IHandle<ISignatureImportEvent>,
         IHandle<IExportSingleNEDFileCommand>,
         IHandle<IExportSingleNEDFileEvent>,
         IHandle<IQueryExpForExportEvent>,
@@ -718,6 +719,7 @@ namespace Pegasus.Client.Core.Messaging
             _publishEndpoint.Publish<IAddOrUpdateMicroArrayCommand>(new AddOrUpdateMicroArrayCommand
             {
                 CorrelationId = _correlationId,
+                MicroArrayData = microarrayData
             });
         }
 
@@ -729,6 +731,7 @@ namespace Pegasus.Client.Core.Messaging
             _publishEndpoint.Publish<IDeleteMicroArrayCommand>(new DeleteMicroArrayCommand
             {
                 CorrelationId = _correlationId,
+                MethodId = methodId
             });
         }
 

@@ -352,18 +352,22 @@ namespace Pegasus.Common.Contracts.DataEngine
 
     public interface IAddOrUpdateMicroArrayCommand : IMessage
     {
+        MicroArrayData MicroArrayData { get; }
     }
 
     public class AddOrUpdateMicroArrayCommand : Message, IAddOrUpdateMicroArrayCommand
     {
+        public MicroArrayData MicroArrayData { get; set; }
     }
 
     public interface IDeleteMicroArrayCommand : IMessage
     {
+        Guid MethodId { get; }
     }
 
     public class DeleteMicroArrayCommand : Message, IDeleteMicroArrayCommand
     {
+        public Guid MethodId { get; set; }
     }
 
     public interface IDyeQueryCommand : IMessage
