@@ -545,8 +545,7 @@ namespace Pegasus.Client.Core.Messaging
 
         /// <summary>
         /// The caller supplies the correlation ID, and it also becomes the current ID for filtered
-        /// replies. Any exception while publishing is swallowed, so the caller gets no signal that
-        /// sending failed.
+        /// replies. An exception while publishing is logged and rethrown to the caller.
         /// </summary>
         public void Export(ExportDataParameter exportDataParameter)
         {
@@ -560,8 +559,10 @@ namespace Pegasus.Client.Core.Messaging
                 });
                 _logger.LogDebug($"[ExportMeasurement] ExportCommand with correlation ID {exportDataParameter.CorrelationId} was sent.");
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                _logger.LogError("Failed to send export command. Error: " + ex.Message);
+                throw;
             }
         }
 
