@@ -248,13 +248,12 @@ namespace Pegasus.Client.Core.Messaging
             }
             // Setup and setting requests use a local correlation ID rather than the shared field,
             // so they never cause a pending filtered reply to be dropped.
-            IPublishEndpoint publish = _publishEndpoint;
             ExperimentSetupQueryCommand req = new ExperimentSetupQueryCommand()
             {
                 CorrelationId = Guid.NewGuid(),
                 SetupData = setupData
             };
-            publish.Publish<IExperimentSetupQueryCommand>(req);
+            _publishEndpoint.Publish<IExperimentSetupQueryCommand>(req);
             _logger.LogDebug("Messaging.DataEngineClient publish IExperimentSetupQueryCommand");
         }
 
@@ -267,13 +266,12 @@ namespace Pegasus.Client.Core.Messaging
             {
                 return;
             }
-            IPublishEndpoint publish = _publishEndpoint;
             ExperimentSetupSaveCommand command = new ExperimentSetupSaveCommand()
             {
                 CorrelationId = Guid.NewGuid(),
                 SetupData = setupData
             };
-            publish.Publish<IExperimentSetupSaveCommand>(command);
+            _publishEndpoint.Publish<IExperimentSetupSaveCommand>(command);
         }
 
         public Task Handle(IExperimentsQueryEvent message)
@@ -620,24 +618,22 @@ namespace Pegasus.Client.Core.Messaging
             {
                 return;
             }
-            IPublishEndpoint publish = _publishEndpoint;
             SystemSetingSaveCommand command = new SystemSetingSaveCommand()
             {
                 CorrelationId = Guid.NewGuid(),
                 SettingData = settingData
             };
-            publish.Publish<ISystemSettingSaveCommand>(command);
+            _publishEndpoint.Publish<ISystemSettingSaveCommand>(command);
         }
 
         public void QuerySystemSetting()
         {
             _logger.LogDebug("Messaging.DataEngineClient start QuerySystemSetting");
-            IPublishEndpoint publish = _publishEndpoint;
             SystemSettingQueryCommand req = new SystemSettingQueryCommand()
             {
                 CorrelationId = Guid.NewGuid()
             };
-            publish.Publish<ISystemSettingQueryCommand>(req);
+            _publishEndpoint.Publish<ISystemSettingQueryCommand>(req);
             _logger.LogDebug("Messaging.DataEngineClient publish ISystemSettingQueryCommand");
         }
 
