@@ -16,7 +16,7 @@ namespace Pegasus.Client.Core.Messaging
         private readonly object _stateLock = new object();
         private const int HeartBeatTimeoutSeconds = 10;
         private const int HeartBeatInterval = 3 * 1000;
-        private const int _heartBeatDueTime = 2 * 1000;
+        private const int HeartBeatDueTime = 2 * 1000;
 
         public MeasureServerConnector(IEventAggregator eventAggregator, IConnectionStateClient connectionStateClient)
         {
@@ -34,7 +34,7 @@ namespace Pegasus.Client.Core.Messaging
         {
             // The first tick comes 2 seconds after Run, then one every 3 seconds. With a 10 second
             // timeout, about three missed acks in a row mark the server as lost.
-            _heartBeatTimer.Change(_heartBeatDueTime, HeartBeatInterval);
+            _heartBeatTimer.Change(HeartBeatDueTime, HeartBeatInterval);
         }
 
         private void OnHandlePcServiceHeartbeatAck(IPcServiceHeartbeatAck message)
