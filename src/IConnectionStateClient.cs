@@ -42,10 +42,9 @@ namespace Pegasus.Client.Core.Messaging
         void AddOrUpdateCustomMethod(DataEngineContracts.CustomMethodData method);
         void DeleteCustomMethod(DataEngineContracts.CustomMethodData method);
         /// <summary>
-        /// The parameter is named experimentId but holds a list of experiment ids, so several
-        /// experiments can be deleted with one call.
+        /// Several experiments can be deleted with one call.
         /// </summary>
-        void DeleteExperiments(List<Guid> experimentId);
+        void DeleteExperiments(List<Guid> experimentIds);
         /// <summary>
         /// experimentId names the experiment that owns the samples being deleted.
         /// </summary>

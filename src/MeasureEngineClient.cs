@@ -315,7 +315,7 @@ namespace Pegasus.Client.Core.Messaging
                 });
         }
 
-        public void StartProteinA205SampleMeasurement(string sampleName, ProteinA205Settings proteinA205AcidSettings)
+        public void StartProteinA205SampleMeasurement(string sampleName, ProteinA205Settings proteinA205Settings)
         {
             _logger.LogDebug($"Start to send protein A205 sample measure command. sampleName: {sampleName}.");
             _currentCorrelationId = Guid.NewGuid();
@@ -324,7 +324,7 @@ namespace Pegasus.Client.Core.Messaging
                 {
                     CorrelationId = _currentCorrelationId,
                     SampleName = sampleName,
-                    ProteinA205AcidSettings = proteinA205AcidSettings
+                    ProteinA205AcidSettings = proteinA205Settings
                 });
         }
 
